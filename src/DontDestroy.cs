@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class DontDestroy : MonoBehaviour {
+
+    public static DontDestroy instance = null;
+
+	void Awake () {
+
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else if (instance != this)
+        {
+            // Destroy is deferred, so a duplicate still reaches the call below.
+            Destroy(this.gameObject);
+        }
+
+        // Keeps the whole root hierarchy, not just this object, across scene loads.
+        DontDestroyOnLoad(this.gameObject.transform.root);
+	}
+	
+}
