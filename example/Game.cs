@@ -17,6 +17,7 @@ public class Game
 
     /// <summary>The lines the engine and the stand-ins printed, not yet taken.</summary>
     public readonly List<string> log = new List<string>();
+    readonly Dictionary<GameObject, Vector3> entered = new Dictionary<GameObject, Vector3>();
 
     static Game()
     {
@@ -62,8 +63,8 @@ public class Game
                 case "touch":
                     return Touch(w[1], w.Length > 2 ? int.Parse(w[2]) : 0);
                 case "meet":
-                    var first = Nearest(w[1], Find<PlayerControl>().transform.position, null);
-                    var second = first == null ? null : Nearest(w[2], first.transform.position, first);
+                    var first = Nearest(w[1], Find<PlayerControl>().transform.position, null, false);
+                    var second = first == null ? null : Nearest(w[2], first.transform.position, first, false);
                     if (second == null) return "nothing tagged " + (first == null ? w[1] : w[2]) + " is in play";
                     Host.Meet(first, second);
                     return null;
@@ -116,18 +117,26 @@ public class Game
     string Touch(string tag, int pinsDown)
     {
         var ball = Find<PlayerControl>().gameObject;
-        var thing = Nearest(tag, ball.transform.position, ball);
+        var thing = Nearest(tag, ball.transform.position, ball, true);
         if (thing == null) return "nothing tagged " + tag + " is in play";
         var pins = thing.GetComponent<PinManager>()?.pin;
         for (int i = 0; i < pinsDown && pins != null; i++) pins[i].localRotation = Quaternion.Euler(90, 0, 0);
         if (!Host.Meet(ball, thing)) return "the ball passes through: its collider is off";
+        entered[thing] = thing.transform.position;
         return null;
     }
 
-    static GameObject Nearest(string tag, Vector3 from, GameObject except) =>
+    /// <summary>The nearest active object with the tag and a collider on. The ball enters by the
+    /// object's first collider, and not what it is already in (a box it has entered counts again
+    /// once the pool has moved it); what lies ahead of it, or has just been reached (5 m behind at
+    /// most), comes first. The destroyers meet any collider, the solid body of a box too.</summary>
+    GameObject Nearest(string tag, Vector3 from, GameObject except, bool entering) =>
         GameObject.FindGameObjectsWithTag(tag)
-            .Where(g => g != except && g.GetComponent<Collider>() is Collider c && c.enabled)
-            .OrderBy(g => Vector3.Distance(g.transform.position, from)).FirstOrDefault();
+            .Where(g => g != except && g.GetComponents<Collider>().Take(entering ? 1 : int.MaxValue).Any(c => c.enabled))
+            .Where(g => !entering || !(entered.TryGetValue(g, out var at) && at == g.transform.position))
+            .OrderBy(g => entering && g.transform.position.z < from.z - 5)
+            .ThenBy(g => Vector3.Distance(g.transform.position, from))
+            .FirstOrDefault();
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 

@@ -152,7 +152,7 @@ public static class GameScene
         gm.blackHoleRailPrefab = RailBox("BlackHoleRailBox", prefabs, 0, false, true, true, neon, green);
         gm.bulletRailPrefab = RailBox("BulletRailBox", prefabs, 0, true, false, true, neon, bulletGreen);
         gm.pinBoxPrefab = PinBox(prefabs);
-        gm.coinBoxPrefab = Enumerable.Range(0, 18).Select(j => CoinBox("CoinBox" + j, prefabs, "CoinBox", (j + 2) / 3)).ToArray();
+        gm.coinBoxPrefab = Enumerable.Range(0, 18).Select(j => CoinBox("CoinBox" + j, prefabs, "CoinBox", j)).ToArray();
         var jumpCoinBox = CoinBox("JumpCoinBox", prefabs, "RailBoxDestroyer", 0);
         var jump = Obj("Jump", jumpCoinBox, 0, 0, 10, "Spring");
         Box(jump, true);
@@ -279,13 +279,15 @@ public static class GameScene
         gm.startButton.onClick.AddListener(() => gm.stageBox.MoveOut());
     }
 
-    /// <summary>A rail box makes the next rail three boxes ahead and a pin box where it stands.</summary>
+    /// <summary>A rail box makes the next rail three boxes ahead and a pin box where it starts. Its
+    /// trigger sets that off once; its solid body stays for the destroyers.</summary>
     static GameObject RailBox(string name, GameObject parent, float z, bool bullet, bool blackHole, bool active, Material[] neon, Material[] green)
     {
         var box = Obj(name, parent, 0, 0, z, "RailBox", active);
         var maker = box.AddComponent<RailMaker>();
         maker.RailType = bullet ? 1 : 0;
         maker.railCollider = new[] { Box(box, true) };
+        Box(box, false);
         maker.crushZoneCollider = new BoxCollider[0];
         maker.enumyPos = new Transform[0];
         maker.makePos = Obj("MakePos", box, 0, 0, 120).transform;
@@ -309,6 +311,7 @@ public static class GameScene
         var box = Obj("PinBox", parent, tag: "PinBox");
         var pm = box.AddComponent<PinManager>();
         pm._boxCollider = Box(box, true);
+        Box(box, false);
         pm._animator = box.AddComponent<Animator>();
         pm.boxSize = new[] { new Vector3(4, 2, 1), new Vector3(4, 2, 1), new Vector3(4, 2, 1) };
         pm.makePos = Obj("MakePos", box, 0, 0, 40).transform;
@@ -330,9 +333,9 @@ public static class GameScene
         return box;
     }
 
-    /// <summary>Three coins (on the Coin layer, for the magnet) and the given number of enemy makers,
-    /// every second one making a pusher.</summary>
-    static GameObject CoinBox(string name, GameObject parent, string tag, int enemies)
+    /// <summary>Three coins (on the Coin layer, for the magnet) and (pattern + 2) / 3 enemy makers:
+    /// a hole, then a pusher, by turns.</summary>
+    static GameObject CoinBox(string name, GameObject parent, string tag, int pattern)
     {
         var box = Obj(name, parent, tag: tag);
         Box(box, true);
@@ -347,7 +350,7 @@ public static class GameScene
             set.coin[i].transform.localPosition = new Vector3(0, 0.5f, 2 * i);
             set.coinPos[i] = Obj("CoinPos" + i, box, 0, 0.5f, 2 * i).transform;
         }
-        for (int e = 0; e < enemies; e++)
+        for (int e = 0; e < (pattern + 2) / 3; e++)
             Obj("EnemyMaker" + e, box, e % 3 * 2 - 2, 0, 8 + 4 * e).AddComponent<EnemyMaker>().moving = e % 2 == 1;
         return box;
     }

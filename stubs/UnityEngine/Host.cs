@@ -258,8 +258,8 @@ namespace UnityEngine
         /// either object is inactive or has no enabled collider.</summary>
         public static bool Meet(GameObject a, GameObject b)
         {
-            var ca = a.GetComponentsOf<Collider>().FirstOrDefault(c => c.enabled);
-            var cb = b.GetComponentsOf<Collider>().FirstOrDefault(c => c.enabled);
+            var ca = a.GetComponents<Collider>().FirstOrDefault(c => c.enabled);
+            var cb = b.GetComponents<Collider>().FirstOrDefault(c => c.enabled);
             if (ca == null || cb == null || !a.activeInHierarchy || !b.activeInHierarchy) return false;
             bool trigger = ca.isTrigger || cb.isTrigger;
             Deliver(a, trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? (object)cb : new Collision(cb));
@@ -272,8 +272,6 @@ namespace UnityEngine
             foreach (var c in g.components.ToArray())
                 if (c is MonoBehaviour b && g.activeInHierarchy) Send(b, message, arg);
         }
-
-        internal static IEnumerable<T> GetComponentsOf<T>(this GameObject g) => g.components.OfType<T>();
 
         /// <summary>A touch on the screen, held for the next frame.</summary>
         public static void Tap(float x, float y)

@@ -92,6 +92,8 @@ namespace UnityEngine
             return default;
         }
 
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
         /// <summary>Sees active objects only.</summary>
         public static GameObject FindWithTag(string tag) => Host.All().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 
