@@ -120,7 +120,7 @@ public class Game
         var thing = Nearest(tag, ball.transform.position, ball, true);
         if (thing == null) return "nothing tagged " + tag + " is in play";
         var pins = thing.GetComponent<PinManager>()?.pin;
-        for (int i = 0; i < pinsDown && pins != null; i++) pins[i].localRotation = Quaternion.Euler(90, 0, 0);
+        for (int i = 0; pins != null && i < Math.Min(pinsDown, pins.Length); i++) pins[i].localRotation = Quaternion.Euler(90, 0, 0);
         if (!Host.Meet(ball, thing)) return "the ball passes through: its collider is off";
         entered[thing] = thing.transform.position;
         return null;

@@ -408,8 +408,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; internal set; }
         public static float time => (float)now;
-        public static float unscaledTime => (float)real;
-        public static float realtimeSinceStartup => (float)real;
         /// <summary>In FixedUpdate this is the fixed step, as in Unity.</summary>
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
     }

@@ -13,8 +13,6 @@ namespace UnityEngine
         string _name = "";
         public virtual string name { get => _name; set => _name = value; }
 
-        public override string ToString() => name;
-
         /// <summary>Clones the object with its children and components; references into the
         /// original's own parts point at the clone's. An active clone is woken at once.</summary>
         public static T Instantiate<T>(T original) where T : Object
@@ -46,7 +44,6 @@ namespace UnityEngine
         public int layer;
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name, params Type[] types)
         {
