@@ -318,11 +318,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
-            bool wasLoading = loading;
-            loading = true;
             var clone = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
-            loading = wasLoading;
-            if (!wasLoading) loaded.Remove(clone);
             clone.tag = source.tag;
             clone.layer = source.layer;
             clone.active = source.active;
