@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -91,8 +92,10 @@ public class Game
         var parts = w[1].Split('.');
         var type = Components.FirstOrDefault(t => t.Name == parts[0]);
         if (type == null || parts.Length != 2) return "there is no component called " + parts[0];
-        if (w.Length == 2 && GameScene.buttons.TryGetValue(w[1], out var button) && button.gameObject.activeInHierarchy)
+        var call = string.Join(" ", w.Skip(1));
+        if (w[0] == "call" && GameScene.buttons.TryGetValue(call, out var button))
         {
+            if (!button.gameObject.activeInHierarchy) return "the button for " + call + " isn't shown";
             button.onClick.Invoke();
             return null;
         }
@@ -142,8 +145,8 @@ public class Game
 
     static object Parse(string s, Type type) => Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
 
-    /// <summary>The open windows, the labels with their texts, the other things shown, the camera
-    /// and the ball.</summary>
+    /// <summary>The open windows, the labels with their texts, the other things shown, what is in
+    /// play on the track (by name, without the pool's index), the camera and the ball.</summary>
     public string Screen()
     {
         var ui = Find<UIManager>();
@@ -167,7 +170,12 @@ public class Game
         Walk(ui.transform);
         var camera = Find<CameraControl>();
         var ball = Find<PlayerControl>();
+        var world = Find<GameManager>().gameObjects;
+        var track = Enumerable.Range(0, world.childCount).Select(i => world.GetChild(i).gameObject)
+            .Where(g => g.activeSelf && g != ball.gameObject).Concat(GameObject.FindGameObjectsWithTag("FireBall"))
+            .GroupBy(g => Regex.Replace(g.name, "_\\d+$", "")).Select(n => n.Key + " " + n.Count());
         return "  windows: " + string.Join(", ", open) + "\n  labels: " + string.Join(", ", labels) + "\n  shown: " + string.Join(", ", shown)
+            + "\n  track: " + string.Join(", ", track)
             + string.Format(CultureInfo.InvariantCulture, "\n  camera: {0} pitch {1:0} fov {2:0}, sky {3} {4}", camera.transform.position,
                 2 * Math.Asin(camera.transform.rotation.x) * 180 / Math.PI, camera.GetComponent<Camera>().fieldOfView,
                 RenderSettings.skybox.name, RenderSettings.skybox.GetColor("_Tint"))

@@ -10,8 +10,8 @@ public static class GameScene
 {
     public const int Stages = 5;
 
-    /// <summary>Buttons whose onClick does more than one call, by the call they stand for:
-    /// `call Type.Method` presses the button when it is in play.</summary>
+    /// <summary>The scene's buttons by the call they stand for (`GameManager.ChoiceStage 3`): `call`
+    /// presses the button, and only while it is shown.</summary>
     public static readonly Dictionary<string, Button> buttons = new Dictionary<string, Button>();
 
     public static void Build()
@@ -139,7 +139,7 @@ public static class GameScene
         cc.startRail = startRail;
         cc.startRail2 = Obj("StartRail2", world, active: false);
         cc.startRailBox = Enumerable.Range(0, 6)
-            .Select(i => RailBox("StartRailBox" + i, world, i % 3 * 40, i >= 3, false, false, neon, i >= 3 ? bulletGreen : green)).ToArray();
+            .Select(i => RailBox("StartRailBox_" + i, world, i % 3 * 40, i >= 3, false, false, neon, i >= 3 ? bulletGreen : green)).ToArray();
         gm._meshRenderer = cc.startRailBox.SelectMany(b => Renderers("StartNeon", b, 3)).ToArray();
         gm.startRailMaterial = Materials("StartRail", Stages * 2);
         gm.bulletStartRailMaterial = Materials("BulletStartRail", 2);
@@ -200,6 +200,10 @@ public static class GameScene
         {
             var stage = Ui("Stage" + i, windows[10]);
             gm.stageButton[i] = Ui("StageButton" + i, stage);
+            var button = gm.stageButton[i].AddComponent<Button>();
+            int n = i;
+            button.onClick.AddListener(() => gm.ChoiceStage(n));
+            buttons["GameManager.ChoiceStage " + i] = button;
             gm.stageLock[i] = Ui("StageLock" + i, stage);
             gm.stageChoiceBox[i] = Ui("StageChoice" + i, stage, false);
             gm.stageStar[i] = Ui("StageStars" + i, stage).AddComponent<Image>();

@@ -149,7 +149,8 @@ public class RuleTests : Play
     [Fact]
     public void EachStageHasItsSkyTrailsAndLength()
     {
-        Do("call GameManager.ModeNumSet 2", "call GameManager.ChoiceStage 4");
+        for (int i = 1; i < GameScene.Stages; i++) ObscuredPrefs.SetInt("OPEN_STAGE_" + i, 1);
+        Do("call GameManager.StageOpenCheck", "call GameManager.ModeNumSet 2", "call GameManager.ChoiceStage 4");
         Assert.Equal("Skybox6", RenderSettings.skybox.name);
         Assert.Equal(4, GameManager.railColorInt);
         Assert.Equal(gm.skyColor[1], cam.skyboxColor);
