@@ -12,8 +12,8 @@ public class DontDestroy : MonoBehaviour {
         }
         else if (instance != this)
         {
-            // Destroy is deferred, so a duplicate still reaches the call below.
             Destroy(this.gameObject);
+            return;
         }
 
         // Keeps the whole root hierarchy, not just this object, across scene loads.

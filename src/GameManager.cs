@@ -362,7 +362,7 @@ public class GameManager : MonoBehaviour
     {
         if (player.position.z > 2000 && gameMode < 2)
         {
-            pscore = tscore;
+            pscore += 2000;
             TransformReturn();
 
         }
@@ -770,6 +770,7 @@ public class GameManager : MonoBehaviour
         plusSocreGaui.MoveIn();
         plusScoreInt += score;
         plusScoreLabel.text = "+" + plusScoreInt.ToString();
+        StopCoroutine("PlusScoreOut");
         StartCoroutine("PlusScoreOut");
 
     }

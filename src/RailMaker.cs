@@ -273,7 +273,7 @@ public class RailMaker : MonoBehaviour
             {
                 randomPatternInt = UnityEngine.Random.Range(11, 17);
             }
-            else if (_gameManager.tscore + GameManager.railColorInt * 2500 < 31000)
+            else if (_gameManager.tscore + GameManager.railColorInt * 3500 < 31000)
             {
                 randomPatternInt = UnityEngine.Random.Range(13, 18);
             }

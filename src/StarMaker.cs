@@ -16,7 +16,7 @@ public class StarMaker : MonoBehaviour
             if (!GameManager.starPool[randomStar][k].activeSelf)
             {
                 GameManager.starPool[randomStar][k].transform.position = starPos[UnityEngine.Random.Range(0, starPos.Length)].position;
-                GameManager.starPool[randomStar][k].transform.rotation = Quaternion.EulerAngles(0, UnityEngine.Random.Range(0, 180), 0); 
+                GameManager.starPool[randomStar][k].transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 180), 0); 
                 GameManager.starPool[randomStar][k].SetActive(true);
                 break;
             }

@@ -152,14 +152,15 @@ public class JobTests : Play
     {
         StartRun(0);
         Roll(4);
-        Do("wait 0.1");
-        int expected = ((int)ball.transform.position.z + 23) / 10 * 10 + 40;
+        Do("call GameManager.FeverCount", "wait 0.1");
+        int expected = ((int)ball.transform.position.z + 23) / 10 * 10 + 50;
         Assert.InRange(gm.tscore, expected - 10, expected);
 
         Do("wait 100");
         Assert.Equal(new Vector3(0, 500, -2000), gm.gameObjects.position);
         Assert.True(ball.transform.position.z < 100);
-        Assert.True(gm.tscore > 2040);
+        expected = ((int)ball.transform.position.z + 23) / 10 * 10 + 2050;
+        Assert.InRange(gm.tscore, expected - 10, expected);
         Assert.Equal(gm.tscore.ToString(), gm.scoreLabel.text);
     }
 

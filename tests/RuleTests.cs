@@ -147,6 +147,18 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void ASecondMusicIsDroppedAndItsParentIsNotKeptAcrossAReload()
+    {
+        var sounds = new GameObject("Sounds");
+        var copy = new GameObject("Music");
+        copy.transform.SetParent(sounds.transform);
+        copy.AddComponent<DontDestroy>();
+        Do("call SceneControl.ReTry", "wait 0.1");
+        Assert.DoesNotContain(sounds, Host.All());
+        Assert.Single(Host.All(), g => g.name == "Music");
+    }
+
+    [Fact]
     public void EachStageHasItsSkyTrailsAndLength()
     {
         for (int i = 1; i < GameScene.Stages; i++) ObscuredPrefs.SetInt("OPEN_STAGE_" + i, 1);

@@ -92,14 +92,6 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 
-        /// <summary>Radians.</summary>
-        [Obsolete("Use Quaternion.Euler instead")]
-        public static Quaternion EulerAngles(float x, float y, float z)
-        {
-            const float degrees = (float)(180 / Math.PI);
-            return Euler(x * degrees, y * degrees, z * degrees);
-        }
-
         public static Quaternion LookRotation(Vector3 forward)
         {
             var f = forward.normalized;
