@@ -66,7 +66,7 @@ public class PlayerControl : MonoBehaviour {
     }
 
     void FixedUpdate() {
-        progress = (float)transform.position.z/(float)stageEndPos;
+        progress = transform.position.z/stageEndPos;
         stageGauge.value = progress;
         stageGauge2.value = progress;
         failStageGauge.value = progress;
