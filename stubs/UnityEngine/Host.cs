@@ -403,7 +403,6 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; internal set; }
-        public static float time => (float)now;
         /// <summary>In FixedUpdate this is the fixed step, as in Unity.</summary>
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
     }

@@ -31,8 +31,8 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) =>
             (target as GameObject ?? ((Component)target).gameObject).transform.root.gameObject.keep = true;
 
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive = false) =>
-            Host.All().Where(g => includeInactive || g.activeInHierarchy)
+        public static Object[] FindObjectsOfType(Type type) =>
+            Host.All().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray<Object>();
     }
 
@@ -163,7 +163,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get => _parent; set => SetParent(value); }
+        public Transform parent => _parent;
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
